@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DoorsForest : MonoBehaviour {
+	
+	void Start () {
+		rigidbody.Sleep();
+	}
+
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class MainContainer : MonoBehaviour
+{
+	private const int DEFAULT_WIDTH = 1280;
+	private const int DEFAULT_HEIGHT = 800;
+
+	private void Start ()
+	{
+		// -1 equals SleepTimeout.NeverSleep and keeps the screen on.
+		Screen.sleepTimeout = -1;
+		initScreen ();
+	}
+
+	private void initScreen ()
+	{
+		Vector3 cornerBottomLeft = Camera.mainCamera.ScreenToWorldPoint (new Vector3 (0, 0, 0));
+		Vector3 cornerTopRight = Camera.mainCamera.ScreenToWorldPoint (new Vector3 (Screen.width, Screen.height, 0));
+		// Casting to int drops the fraction, so a view 12.7 world units wide counts as 12.
+		int width = (int)(cornerTopRight.x - cornerBottomLeft.x);
+		int height = (int)(cornerTopRight.y - cornerBottomLeft.y);
+		
+		Vector3 containerScale = transform.localScale;
+		// With a world width of 640, this halves the x scale against the 1280 layout.
+		containerScale.x *= width / (float)DEFAULT_WIDTH;
+		containerScale.y *= height / (float)DEFAULT_HEIGHT;
+		transform.localScale = containerScale;
+	}
+}
