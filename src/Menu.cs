@@ -223,6 +223,7 @@ public class Menu : MonoBehaviour {
 	public Transform arrow_1;
 	public Transform arrow_2;
 	public TextMesh speed_text;
+	public TextMesh flip_count;
 	public Collider butt_accel;
 	public Collider butt_fire;
 	public Collider butt_pause;

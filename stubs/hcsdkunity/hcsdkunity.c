@@ -1,0 +1,1 @@
+/* native SDK stand-in: filled below */
