@@ -60,8 +60,14 @@ namespace TalriNix.SDK
         cur_locale_ = locale;
     }
     
+    /// <summary>
+    /// Answers from what initialize read; a key the file does not hold gives null.
+    /// </summary>
     public static string getKeyString( KeyString key )
     {
+        string value;
+        if( sdk_strings_.TryGetValue( key.ToString(), out value ) )
+            return value;
         return null;
     }
     
