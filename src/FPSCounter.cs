@@ -12,6 +12,7 @@ public class FPSCounter : MonoBehaviour
     void Start()
     {
         gameObject.guiText.text = string.Empty;
+        StartCoroutine(FPS());
     }
  
     IEnumerator FPS()

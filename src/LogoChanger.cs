@@ -23,7 +23,14 @@ public class LogoChanger : MonoBehaviour
  	
 	void Update ()
 	{
-		// Update runs every frame, so the next level is requested on the first frame after Start.
-		Application.LoadLevel (next_level_name);
+		temp_period += Time.deltaTime;
+		if (temp_period < period)
+			return;
+		temp_period = 0;
+		count++;
+		if (count < logotip.Length)
+			renderer.material.mainTexture = logotip[count];
+		else
+			Application.LoadLevel (next_level_name);
 	}
 }

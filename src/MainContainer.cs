@@ -16,9 +16,8 @@ public class MainContainer : MonoBehaviour
 	{
 		Vector3 cornerBottomLeft = Camera.mainCamera.ScreenToWorldPoint (new Vector3 (0, 0, 0));
 		Vector3 cornerTopRight = Camera.mainCamera.ScreenToWorldPoint (new Vector3 (Screen.width, Screen.height, 0));
-		// Casting to int drops the fraction, so a view 12.7 world units wide counts as 12.
-		int width = (int)(cornerTopRight.x - cornerBottomLeft.x);
-		int height = (int)(cornerTopRight.y - cornerBottomLeft.y);
+		float width = cornerTopRight.x - cornerBottomLeft.x;
+		float height = cornerTopRight.y - cornerBottomLeft.y;
 		
 		Vector3 containerScale = transform.localScale;
 		// With a world width of 640, this halves the x scale against the 1280 layout.

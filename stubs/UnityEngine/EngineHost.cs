@@ -47,6 +47,7 @@ namespace UnityEngine
 			Screen.width = 1280;
 			Screen.height = 800;
 			Random.rng = new System.Random(1);
+			Physics.Reset();
 			Errors.Clear();
 			QuitRequested = false;
 			fixedAccumulator = 0;

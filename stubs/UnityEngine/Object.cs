@@ -70,7 +70,7 @@ namespace UnityEngine
 		public bool activeSelf { get { return activeSelf_; } }
 		public bool activeInHierarchy
 		{
-			get { return activeSelf_ && (transform_.parent_ == null || transform_.parent_.gameObject.activeInHierarchy); }
+			get { return activeSelf_ && !isAsset && (transform_.parent_ == null || transform_.parent_.gameObject.activeInHierarchy); }
 		}
 
 		public void SetActive(bool value)
