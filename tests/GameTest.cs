@@ -58,6 +58,27 @@ public abstract class GameTest
 		Do("wait 280");
 	}
 
+	/// <summary>From the menu through track select into the garage with that track's car.</summary>
+	protected void ToGarage(string track)
+	{
+		StartToMenu();
+		Do("tap daily_ok", "tap main_start", "tap " + track);
+	}
+
+	protected static JCar Car { get { return Menu.instance_car.GetComponent<JCar>(); } }
+
+	/// <summary>Holds the accelerator until the car is past x (or the time is up).</summary>
+	protected void DriveTo(float x)
+	{
+		for (int i = 0; i < 60 && Menu.instance_car.transform.position.x < x; i++) Do("hold butt_accel 10");
+	}
+
+	protected bool WaitFor(Func<bool> done, int frames = 3000)
+	{
+		for (int i = 0; i < frames && !done(); i++) EngineHost.Step(1);
+		return done();
+	}
+
 	protected string Do(params string[] commands)
 	{
 		int mark = Out.GetStringBuilder().Length;

@@ -5,7 +5,8 @@
  * their saves, the server copy, score tables ranked with a few other players, achievements,
  * server ad and articles, the quit dialog and network URLs. It writes what a device would show.
  * Purchases always answer unpaid (canceled); only a test's own call to hcsdkStubAnswerPurchased
- * makes them answer purchased. isDemoVersion answers true.
+ * makes them answer purchased. isDemoVersion answers true. Exports named hcsdkStub* are the
+ * stand-in's own, for tests.
  *
  * Layouts are those IntPtrExR reads: strings are a 32-bit count then one 32-bit code per
  * character; int arrays a 32-bit count then values; records a 64-bit count then 64-bit values.
@@ -645,6 +646,24 @@ void nativeShowDemoDialog(void) { say("demo version dialog open"); }
 void hcsdkStubAnswerPurchased(int purchased) { sdk.answer_purchased = purchased; }
 
 const char *hcsdkStubLastLine(void) { return last_line; }
+
+/* What a device would show now: the server ad playing, the articles button and view, the quit
+ * dialog, the server copy of the active profile. */
+int hcsdkStubState(const char *what)
+{
+	profile_t *p = active_profile();
+	if (strcmp(what, "ad_playing") == 0)
+		return sdk.ad_playing;
+	if (strcmp(what, "articles_button") == 0)
+		return sdk.articles_button;
+	if (strcmp(what, "articles_open") == 0)
+		return sdk.articles_open;
+	if (strcmp(what, "quit_open") == 0)
+		return sdk.quit_open;
+	if (strcmp(what, "server_exists") == 0)
+		return p && p->server_exists;
+	return -1;
+}
 
 void hcsdkStubReset(void)
 {
