@@ -8,7 +8,7 @@ public static partial class Scenes
 
 	// kind@x; zombies are z1, z2, z3 (their model names), a trailing r makes one walk back.
 	static readonly string[] TrackTables = {
-		"z1@40 box@70 z2@80 sign@90 z3@120 hazard@130 z1@150 barrel@160 z2@180 crow@190 birds@200 jump@230 z1@250 z3@300 doors@385 pre_finish@370 finish@400",
+		"z1@40 box@70 z2@80 sign@90 z3@120 hazard@130 z1@150 barrel@155 z2@180 crow@190 birds@200 jump@230 z1@250 z3@300 doors@385 pre_finish@370 finish@400",
 		"z1@40 z2@70 crow@90 box@110 breaker@140 z3@160 hazard@190 doorsforest@220 z1@250 z2@300 crow@340 z3@380 pre_finish@470 finish@500",
 		"z2@40 z1@70 box@100 bridge@140 z3@170 barrel@200 crow@240 z1@280 hazard@320 z2@360 doors@485 pre_finish@470 finish@500",
 		"z1@40 z3@70 crow@100 bus@150 z2@180 hazard@220 z1@260 box@300 z3@350 pre_finish@420 finish@440 water@445 ship@452",
@@ -69,7 +69,7 @@ public static partial class Scenes
 		case "breaker": Prop("wheel_breaker", 30, new Vector3(x, 0.3f, 0), new Vector3(1, 0.6f, 4), true); break;
 		case "pre_finish": Prop("pre_finish", 0, new Vector3(x, 1, 0), new Vector3(1, 4, 4), true); break;
 		case "finish": Prop("finish", 0, new Vector3(x, 1, 0), new Vector3(1, 4, 4), true); break;
-		case "water": Prop("water", 4, new Vector3(x, -0.5f, 0), new Vector3(10, 1, 4), true).AddComponent<FinishTrigger>(); break;
+		case "water": Prop("water", 4, new Vector3(x, 0, 0), new Vector3(10, 1, 4), true).AddComponent<FinishTrigger>(); break;
 		case "ship": Prop("ship_01", 0, new Vector3(x, 0.5f, 3), new Vector3(6, 1, 2), false); break;
 		case "barrel":
 			GameObject b = Prop("barrel", 25, new Vector3(x, 0.5f, 0), new Vector3(0.6f, 1, 0.6f), false);
