@@ -10,6 +10,9 @@ public class QuitDialog
   /// </summary>
   public static void show( QuitDialogDelegate callback )
   {
-      Natives.showQuitDialog( callback );
+      Natives.showQuitDialog( callback_ = callback );
   }
+
+  // Held so that the garbage collector keeps the delegate the native dialog calls back.
+  private static QuitDialogDelegate callback_;
 }

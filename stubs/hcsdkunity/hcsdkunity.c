@@ -534,7 +534,7 @@ void nativeProfileGetServerScores(const char *table, int top_offset, int top_cou
 	int64_t *rec;
 	if (!sdk.on_scores)
 		return;
-	if (!b) {
+	if (!b || !p) {
 		sdk.on_scores(1, NULL, NULL, NULL);
 		return;
 	}

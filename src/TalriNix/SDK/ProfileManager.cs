@@ -40,6 +40,15 @@ namespace TalriNix.SDK
     private static SaveDelegate on_save_ = null;
     public static SynchComparatorDelegate synch_compare_ = null;
 
+    // The delegates handed to the native side, held here so that the garbage collector keeps them.
+    private static PurchaseStateChanedDelegate purchase_ = null;
+    private static SubmitScoresInternalDelegate submit_scores_internal_ = null;
+    private static GetScoresInternalDelegate get_scores_internal_ = null;
+    private static LoadInternalDelegate load_internal_ = null;
+    private static SaveInternalDelegate save_internal_ = null;
+    private static LoadInternalDelegate load_from_server_internal_ = null;
+    private static BoolParamDelegate server_save_exists_internal_ = null;
+
     public static void registerLoadCallback( LoadDelegate cb )
     {
       on_load_ = cb;
@@ -57,7 +66,7 @@ namespace TalriNix.SDK
 
     public static void registerPurchaseCallback( PurchaseStateChanedDelegate cb )
     {
-      Natives.profileRegisterPurchaseCallback( cb );
+      Natives.profileRegisterPurchaseCallback( purchase_ = cb );
     }
 
     public static bool purchaseProduct( int product )
@@ -82,7 +91,7 @@ namespace TalriNix.SDK
     public static void registerCallbacks()
     {
       Natives.profileRegisterSubmitScoresCallback( 
-        delegate( int error, 	
+        submit_scores_internal_ = delegate( int error, 	
 		        int record_id,
 		        int global_pos,
 		        int mounth_pos,
@@ -94,7 +103,7 @@ namespace TalriNix.SDK
 			);
 			
 			Natives.profileRegisterGetScoresCallback( 
-        delegate( int error, 	
+        get_scores_internal_ = delegate( int error, 	
 		        System.IntPtr positions,
 		        System.IntPtr names,
 		        System.IntPtr records ) {
@@ -128,7 +137,7 @@ namespace TalriNix.SDK
 						  
 
 			Natives.profileRegisterLoadCallback( 
-        delegate( System.IntPtr ptr ) {
+        load_internal_ = delegate( System.IntPtr ptr ) {
             Debug.Log( "[UNITY] load callback" );
             // Создаем область работы с памятью и привязываем ее к указателю
             IntPtrExR btc_ptr_ex;
@@ -144,7 +153,7 @@ namespace TalriNix.SDK
 			);
 			
   		Natives.profileRegisterSaveCallback( 
-        delegate(  ) {
+        save_internal_ = delegate(  ) {
             Debug.Log( "[UNITY] save callback" );
             // registerSaveCallback must have been called before the native side asks for a save.
             byte[] data = on_save_();
@@ -165,7 +174,7 @@ namespace TalriNix.SDK
 			);
 
        Natives.profileRegisterLoadFromServerCallback( 
-        delegate( System.IntPtr ptr ) {
+        load_from_server_internal_ = delegate( System.IntPtr ptr ) {
             Debug.Log( "[UNITY] load from server callback" );
             // Создаем область работы с памятью и привязываем ее к указателю
             IntPtrExR srv_ptr_ex;
@@ -188,7 +197,7 @@ namespace TalriNix.SDK
       // If there is no server save, the local one is uploaded. Otherwise it is downloaded, which
       // triggers the load-from-server callback and the comparator above.
       Natives.profileRegisterIsServerSaveExistsCallback(
-         delegate( bool exists )
+         server_save_exists_internal_ = delegate( bool exists )
             {
                 if( !exists )
                     Natives.profileSaveToServer();
