@@ -31,6 +31,12 @@ public abstract class GameTest
 
 	protected GameTest()
 	{
+		NewProcess();
+	}
+
+	/// <summary>What a new process has: the first state of the engine, the game and the native library.</summary>
+	protected void NewProcess()
+	{
 		CultureInfo.CurrentUICulture = new CultureInfo("en-US");
 		EngineHost.Reset();
 		EngineHost.Output = Out;

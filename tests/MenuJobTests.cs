@@ -39,14 +39,12 @@ public class MenuJobTests : GameTest
 
 	void Restart(Dictionary<string, object> prefs)
 	{
-		var fresh = new FreshStart();
+		NewProcess();
 		foreach (var p in prefs) {
 			if (p.Value is int) PlayerPrefs.SetInt(p.Key, (int)p.Value); else PlayerPrefs.SetString(p.Key, (string)p.Value);
 		}
 		StartToMenu();
 	}
-
-	class FreshStart : GameTest { }
 
 	[Fact]
 	public void OptionsAndInfoShowTheirGroupsAndSoundAndMusicSwitch()
@@ -199,7 +197,7 @@ public class MenuJobTests : GameTest
 		Assert.Equal(Banners.state.window, Banners.gameState);
 		Assert.True(AdMobAndroid.shown);
 
-		var fresh = new FreshStart();
+		NewProcess();
 		PlayerPrefs.SetInt("other_key", 329);
 		StartToMenu();
 		Do("tap daily_ok", "tap main_start", "tap select_desert", "tap up_go", "wait 30", "key Escape");

@@ -93,6 +93,55 @@ public class RaceRuleTests : GameTest
 	}
 
 	[Fact]
+	public void AFallEndsTheRun()
+	{
+		Race();
+		Menu.instance_car.transform.position = new Vector3(50, -31, 0);
+		Assert.True(WaitFor(() => Menu.instance.complete.activeSelf));
+	}
+
+	[Fact]
+	public void TheSawBreaksBoxesAndHazardsAtSpeedAndWithoutItTheyPushBack()
+	{
+		PlayerPrefs.SetInt("Car0.Saw", 1);
+		Race();
+		Assert.True(Car.blade_obj.activeSelf);
+		Rigidbody body = Menu.instance_car.rigidbody;
+		body.velocity = new Vector3(15, 0, 0);
+		Collider box = Thing("box", 16, new Vector3(3, 1, 0));
+		Collider hazard = Thing("hazard", 15, new Vector3(3, 1, 0));
+		Car.SendMessage("OnTriggerEnter", box);
+		Car.SendMessage("OnTriggerEnter", hazard);
+		Do("wait 1");
+		Assert.False(box || hazard);
+		Assert.NotNull(GameObject.Find("box_pieces(Clone)"));
+
+		NewProcess();
+		Race();
+		body = Menu.instance_car.rigidbody;
+		body.velocity = new Vector3(15, 0, 0);
+		box = Thing("box", 16, new Vector3(3, 1, 0));
+		Car.SendMessage("OnTriggerEnter", box);
+		Assert.Equal(15 - 2.5f, body.velocity.x, 3);
+		Do("wait 1");
+		Assert.True(box);
+	}
+
+	[Fact]
+	public void ReachingAnAchievementShowsItsPopupForTwoSeconds()
+	{
+		PlayerPrefs.SetInt("ach_1", 49);
+		Race();
+		Transform popup = Menu.instance.achievements_mat[1].transform;
+		Car.SendMessage("OnTriggerEnter", Thing("zombie1_low_b", 13, new Vector3(3, 1, 0)));
+		Assert.True(JCar.isShowAchive);
+		Assert.Null(popup.parent);
+		Assert.True(WaitFor(() => !JCar.isShowAchive, 200));
+		Assert.Same(Menu.instance.achievements_left_center, popup.parent);
+		Assert.True(Menu.instance.achievements_status[1]);
+	}
+
+	[Fact]
 	public void ObstaclesEndTheRunOfACarTooWeakForThem()
 	{
 		PlayerPrefs.SetInt("Level3", 100);
@@ -105,7 +154,7 @@ public class RaceRuleTests : GameTest
 		Assert.Equal("需要更好的车\n才能通过这里\n越野车", Menu.instance.level_complete_group.text);
 		Assert.NotNull(Car.wheelFR.rigidbody);
 
-		new FreshStart();
+		NewProcess();
 		PlayerPrefs.SetInt("Level4", 100);
 		PlayerPrefs.SetInt("Car1.Bought", 1);
 		ToGarage("select_bagdad");
@@ -117,7 +166,7 @@ public class RaceRuleTests : GameTest
 		Assert.True(WaitFor(() => Menu.instance.complete.activeSelf));
 		Assert.Equal("需要更好的车\n才能通过这里\n收割机", Menu.instance.level_complete_group.text);
 
-		new FreshStart();
+		NewProcess();
 		PlayerPrefs.SetInt("Level5", 100);
 		PlayerPrefs.SetInt("Car3.Bought", 1);
 		ToGarage("select_final");
@@ -129,8 +178,6 @@ public class RaceRuleTests : GameTest
 		Car.SendMessage("OnCollisionEnter", hit);
 		Assert.Equal(3, Private<int>(Car, "isNeedBetterCar"));
 	}
-
-	class FreshStart : GameTest { }
 
 	[Fact]
 	public void ZombiesScoreMoreForSpeedAndAirAndCrowsGiveTheirBonus()

@@ -53,15 +53,13 @@ public class SdkJobTests : GameTest
 		ad.gameObject.SetActive(false);
 		Assert.Equal(0, hcsdkStubState("ad_playing"));
 
-		new FreshStart();
+		NewProcess();
 		PlayerPrefs.SetInt("other_key", 329);
 		StartToMenu();
 		Assert.True(Core.initialized());
 		Assert.Equal(0, hcsdkStubState("ad_playing"));
 		Assert.False(Menu.instance.SDKServerADObj1.GetComponent<ServerADCmp>().autoPlay);
 	}
-
-	class FreshStart : GameTest { }
 
 	[Fact]
 	public void ArticlesButtonShowsAtItsCornerHidesWithItsObjectAndOpens()
@@ -170,32 +168,32 @@ public class SdkJobTests : GameTest
 		QuitDialog.show(yes => answer = yes);
 		Do("wait 1");
 		Assert.True(Core.touch_locked());
-		EngineHost.SetTouches(new Touch(0, new Vector2(1000, 400), Vector2.zero, TouchPhase.Began));
-		EngineHost.Step(1);
-		EngineHost.SetTouches(new Touch(0, new Vector2(1000, 400), Vector2.zero, TouchPhase.Ended));
-		EngineHost.Step(1);
-		EngineHost.SetTouches();
+		Press(new Vector2(1000, 400), TouchPhase.Began, TouchPhase.Ended);
 		Assert.False(answer.Value);
 		QuitDialog.show(yes => answer = yes);
 		Do("wait 1");
 		GC.Collect();
-		EngineHost.SetTouches(new Touch(0, new Vector2(100, 400), Vector2.zero, TouchPhase.Began));
-		EngineHost.Step(1);
-		EngineHost.SetTouches(new Touch(0, new Vector2(100, 400), Vector2.zero, TouchPhase.Ended));
-		EngineHost.Step(1);
-		EngineHost.SetTouches();
+		Press(new Vector2(100, 400), TouchPhase.Began, TouchPhase.Ended);
 		Assert.True(answer.Value);
 
 		SocialNetBtnCmp social = GameObject.Find("social_vk").GetComponent<SocialNetBtnCmp>();
 		Assert.Same(social.normal, social.renderer.material.mainTexture);
 		Vector2 at = Menu.instance.camera.WorldToScreenPoint(social.transform.position);
-		EngineHost.SetTouches(new Touch(0, at, Vector2.zero, TouchPhase.Began));
-		EngineHost.Step(1);
+		Press(at, TouchPhase.Began);
 		Assert.Same(social.pressed, social.renderer.material.mainTexture);
-		EngineHost.SetTouches(new Touch(0, at, Vector2.zero, TouchPhase.Ended));
-		EngineHost.Step(1);
+		Press(at, TouchPhase.Ended);
 		Assert.Same(social.normal, social.renderer.material.mainTexture);
 		Assert.Equal("opens http://vk.com", SdkLastLine);
+	}
+
+	// A touch at one place through the given phases, a frame each.
+	static void Press(Vector2 at, params TouchPhase[] phases)
+	{
+		foreach (TouchPhase phase in phases) {
+			EngineHost.SetTouches(new Touch(0, at, Vector2.zero, phase));
+			EngineHost.Step(1);
+		}
+		EngineHost.SetTouches();
 	}
 
 	[Fact]
