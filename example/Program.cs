@@ -39,8 +39,8 @@ public class Game
 		switch (w[0]) {
 		case "tap": Tap(w[1]); break;
 		case "hold": Hold(w[1], Arg(w, 2, 30)); break;
-		case "drag": Drag(float.Parse(w[1]), float.Parse(w[2]), Arg(w, 3, 10)); break;
-		case "tilt": EngineHost.SetAcceleration(new Vector3(float.Parse(w[1]), 0, 0)); EngineHost.Step(1); break;
+		case "drag": Drag(Number(w[1]), Number(w[2]), Arg(w, 3, 10)); break;
+		case "tilt": EngineHost.SetAcceleration(new Vector3(Number(w[1]), 0, 0)); EngineHost.Step(1); break;
 		case "key": Key(w[1], Arg(w, 2, 1)); break;
 		case "wait": EngineHost.Step(Arg(w, 1, 1)); break;
 		case "show": Show(); break;
@@ -51,6 +51,7 @@ public class Game
 	}
 
 	static int Arg(string[] w, int i, int def) { return w.Length > i ? int.Parse(w[i]) : def; }
+	static float Number(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
 
 	// The active button of that name and where it is on the screen, seen by the menu camera.
 	GameObject Find(string name, out Vector2 screen)
