@@ -1,6 +1,7 @@
 // The start: the engine host's part. It builds the scenes, runs the frame loop and reads typed
 // commands from standard input, one a line, writing what the screen would show.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -36,6 +37,10 @@ public class Game
 	{
 		string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0) return;
+		if (w.Length < new Dictionary<string, int> { { "tap", 2 }, { "hold", 2 }, { "drag", 3 }, { "tilt", 2 }, { "key", 2 } }.GetValueOrDefault(w[0], 1)) {
+			output.WriteLine(HELP);
+			return;
+		}
 		switch (w[0]) {
 		case "tap": Tap(w[1]); break;
 		case "hold": Hold(w[1], Arg(w, 2, 30)); break;
