@@ -137,7 +137,6 @@ namespace UnityEngine
 			foreach (GameObject go in Scene.objects) if (go.Alive && go.tag == tag && go.activeInHierarchy) return go;
 			return null;
 		}
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
@@ -204,10 +203,6 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName)
 		{
 			foreach (Coroutine c in Scene.coroutines) if (c.owner == this && c.methodName == methodName) c.done = true;
-		}
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine c in Scene.coroutines) if (c.owner == this) c.done = true;
 		}
 		public static void print(object message) { Debug.Log(message); }
 	}

@@ -56,14 +56,13 @@ namespace UnityEngine
 
 	public struct JointSpring
 	{
-		public float spring, damper, targetPosition;
+		public float spring, damper;
 	}
 
 	public struct WheelHit
 	{
 		public Vector3 point, normal;
 		public Collider collider;
-		public float force;
 	}
 
 	public class WheelCollider : Collider
@@ -85,19 +84,16 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity, angularVelocity;
+		public Vector3 velocity;
 		public float mass = 1;
-		public float drag;
 		public Vector3 centerOfMass;
 		public bool isKinematic;
-		public bool useGravity = true;
 		public RigidbodyConstraints constraints;
 		internal bool sleeping;
 
 		public void Sleep() { sleeping = true; velocity = Vector3.zero; }
 		public void WakeUp() { sleeping = false; }
 		public bool IsSleeping() { return sleeping; }
-		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
 		public void AddForce(Vector3 f, ForceMode mode)
 		{
 			sleeping = false;
@@ -110,7 +106,6 @@ namespace UnityEngine
 			}
 		}
 		// Rotation dynamics are not simulated.
-		public void AddTorque(Vector3 t) { }
 		public void AddTorque(Vector3 t, ForceMode mode) { }
 		public void AddExplosionForce(float force, Vector3 position, float radius)
 		{
@@ -139,7 +134,6 @@ namespace UnityEngine
 	{
 		public Collider collider;
 		public ContactPoint[] contacts;
-		public Vector3 relativeVelocity;
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
 		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
@@ -165,13 +159,6 @@ namespace UnityEngine
 		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask)
 		{
 			return Raycast(ray.origin, ray.direction, out hit, distance, layerMask);
-		}
-		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { return Raycast(ray.origin, ray.direction, out hit, distance, -5); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) { return Raycast(origin, direction, out hit, distance, -5); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask)
-		{
-			RaycastHit h;
-			return Raycast(origin, direction, out h, distance, layerMask);
 		}
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask)
 		{
@@ -284,7 +271,6 @@ namespace UnityEngine
 			HashSet<long> now = new HashSet<long>();
 			foreach (Rigidbody rb in bodies) {
 				if (!rb.Alive) continue;
-				Transform root = rb.transform;
 				List<Collider> own = all.Where(c => c.attachedRigidbody == rb).ToList();
 				foreach (Collider a in own) {
 					Bounds ba = a.bounds;
@@ -295,29 +281,28 @@ namespace UnityEngine
 						long k = Key(a, b);
 						if (!now.Add(k) || overlapping.Contains(k)) continue;
 						Vector3 lo = Max(ba.min, bb.min), hi = Min(ba.max, bb.max);
-						Touch(a, b, (lo + hi) * 0.5f, rb);
+						Touch(a, b, (lo + hi) * 0.5f);
 					}
 				}
 			}
 			overlapping = now;
 		}
 
-		static void Touch(Collider a, Collider b, Vector3 point, Rigidbody rb)
+		static void Touch(Collider a, Collider b, Vector3 point)
 		{
 			if (a.isTrigger || b.isTrigger) {
 				Send(a, "OnTriggerEnter", b);
 				Send(b, "OnTriggerEnter", a);
 				return;
 			}
-			Send(a, "OnCollisionEnter", Hit(b, a, point, rb));
-			Send(b, "OnCollisionEnter", Hit(a, b, point, rb));
+			Send(a, "OnCollisionEnter", Hit(b, a, point));
+			Send(b, "OnCollisionEnter", Hit(a, b, point));
 		}
 
-		static Collision Hit(Collider other, Collider self, Vector3 point, Rigidbody rb)
+		static Collision Hit(Collider other, Collider self, Vector3 point)
 		{
 			Collision c = new Collision();
 			c.collider = other;
-			c.relativeVelocity = rb.velocity;
 			ContactPoint p = new ContactPoint();
 			p.point = point;
 			p.thisCollider = self;

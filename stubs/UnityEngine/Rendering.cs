@@ -9,7 +9,6 @@ namespace UnityEngine
 	public enum FilterMode { Point, Bilinear, Trilinear }
 	public enum TextureWrapMode { Repeat, Clamp }
 	public enum RenderTextureFormat { ARGB32, Depth, ARGBHalf, Default }
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
 	public class Texture : Object
 	{
@@ -97,8 +96,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class MeshRenderer : Renderer { }
-
 	public class TextMesh : Component
 	{
 		public string text = "";
@@ -126,7 +123,6 @@ namespace UnityEngine
 		public bool orthographic;
 		public float orthographicSize = 5;
 		public float fieldOfView = 60;
-		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000;
 		public float depth;
 
@@ -208,8 +204,6 @@ namespace UnityEngine
 	{
 		public float aspectRatio = 1;
 		public float fieldOfView = 60;
-		public float orthographicSize = 10;
-		public bool orthographic;
 	}
 
 	public class ParticleEmitter : Component
@@ -233,7 +227,6 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		public string clip = "Take 001";
-		public WrapMode wrapMode;
 		public string playing;
 
 		// States are made on first use.

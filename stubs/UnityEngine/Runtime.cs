@@ -51,7 +51,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum KeyCode { None, Escape, Space, LeftShift, Return, UpArrow, DownArrow, LeftArrow, RightArrow, Menu }
+	public enum KeyCode { None, Escape, Space, LeftShift }
 
 	public static class Input
 	{
@@ -73,7 +73,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int b) { return !mouseDown[b] && mousePrev[b]; }
 		public static bool GetKey(KeyCode k) { return keys.Contains(k); }
 		public static bool GetKeyDown(KeyCode k) { return keys.Contains(k) && !keysPrev.Contains(k); }
-		public static bool GetKeyUp(KeyCode k) { return !keys.Contains(k) && keysPrev.Contains(k); }
 		public static bool anyKey { get { return keys.Count > 0 || mouseDown[0] || touchList.Length > 0; } }
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0; }
 		public static float GetAxisRaw(string name) { return Math.Sign(GetAxis(name)); }
@@ -154,9 +153,7 @@ namespace UnityEngine
 		public static string GetString(string key, string def) { object v; return values.TryGetValue(key, out v) && v is string ? (string)v : def; }
 		public static void SetString(string key, string value) { values[key] = value; }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { values.Remove(key); }
 		public static void DeleteAll() { values.Clear(); }
-		public static void Save() { }
 	}
 
 	public class TextAsset : Object
@@ -194,8 +191,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { EngineHost.Output.WriteLine(message); }
-		public static void LogWarning(object message) { Log(message); }
-		public static void LogError(object message) { Log(message); }
 	}
 
 	public class WWW
@@ -215,7 +210,6 @@ namespace UnityEngine
 		public float pitch = 1;
 		public bool loop;
 		public bool playOnAwake = true;
-		public bool mute;
 		bool playing;
 		float endTime;
 
