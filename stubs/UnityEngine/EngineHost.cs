@@ -80,7 +80,6 @@ namespace UnityEngine
 		public static void Step()
 		{
 			Time.Advance(FrameSeconds);
-			Input.BeginFrame();
 			PointerEvents();
 			foreach (MonoBehaviour mb in Scene.scripts.ToArray()) {
 				if (!Scene.Live(mb)) continue;

@@ -64,7 +64,6 @@ namespace UnityEngine
 			get { if (material_ == null) material_ = new Material(); return material_; }
 			set { material_ = value; }
 		}
-		public Material sharedMaterial { get { return material; } set { material_ = value; } }
 		internal override void Cloned() { if (material_ != null) material_ = new Material(material_); }
 
 		public Bounds bounds

@@ -77,7 +77,6 @@ namespace UnityEngine
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0; }
 		public static float GetAxisRaw(string name) { return Math.Sign(GetAxis(name)); }
 
-		internal static void BeginFrame() { }
 		internal static void EndFrame()
 		{
 			Array.Copy(mouseDown, mousePrev, 3);
