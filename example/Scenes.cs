@@ -18,7 +18,8 @@ public static partial class Scenes
 		"main_menu: options_group info_group credits vkontakte_button facebook_button twitter_button rss_button vkontakte_button_share main_start main_options main_info main_credits main_achieves main_rating main_reset main_rss butt_share",
 		"options_group: disable_sound disable_music main_sound main_music",
 		"info_group: main_vk main_fb main_twitter",
-		"credits_window: c_version c_programmer c_art c_producing c_music c_sounds c_testing c_thanks c_porting c_exit",
+		"credits_window: about_text c_exit",
+		"about_text: c_version c_programmer c_art c_producing c_music c_sounds c_testing c_thanks c_porting",
 		"achievements: achievements_left_center achievements_text stats_text stats_rank achieves achieves_prize stats stats_table stats_1 stats_2 stats_3 stats_4 stats_5 rank_text ach_cancel",
 		"achievements_left_center: achievements_mat",
 		"rating_window: rating_title rating_left rating_right rating_positon rating_nickname rating_scores num_week num_mounth num_overall _week _mounth _overall _req _req1 rating_header_nickname rating_header_scores rating_exit",
@@ -159,7 +160,7 @@ public static partial class Scenes
 
 		GameObject track_strip = placed["track_strip"].gameObject;
 		track_strip.AddComponent<TrackScroll>();
-		Wiring.Make("about_text", placed["credits_window"]).AddComponent<AboutScroll>();
+		placed["about_text"].gameObject.AddComponent<AboutScroll>();
 		Wiring.Make("rating_list", placed["rating_window"]).AddComponent<RatingScroll>().menu = menu;
 
 		// The SDK: core, profile and both server ad spots; the articles button in its corner.

@@ -6,9 +6,10 @@ public static partial class Scenes
 {
 	public const int GROUND_LAYER = 10;
 
-	// kind@x; zombies are z1, z2, z3 (their model names), a trailing r makes one walk back.
+	// kind@x; zombies are z1, z2, z3 (their model names). The tutorial's car runs out of fuel
+	// well before the desert's finish.
 	static readonly string[] TrackTables = {
-		"z1@40 box@70 z2@80 sign@90 z3@120 hazard@130 z1@150 barrel@155 z2@180 crow@190 birds@200 jump@230 z1@250 z3@300 doors@385 pre_finish@370 finish@400",
+		"z1@40 box@70 z2@80 sign@90 z3@120 hazard@130 z1@150 barrel@155 z2@180 crow@190 birds@200 jump@230 z1@1200 z3@2500 doors@5015 pre_finish@5000 finish@5030",
 		"z1@40 z2@70 crow@90 box@110 breaker@140 z3@160 hazard@190 doorsforest@220 z1@250 z2@300 crow@340 z3@380 pre_finish@470 finish@500",
 		"z2@40 z1@70 box@100 bridge@140 z3@170 barrel@200 crow@240 z1@280 hazard@320 z2@360 doors@485 pre_finish@470 finish@500",
 		"z1@40 z3@70 crow@100 bus@150 z2@180 hazard@220 z1@260 box@300 z3@350 pre_finish@420 finish@440 water@445 ship@452",

@@ -449,9 +449,8 @@ public class Menu : MonoBehaviour {
 			// The claim time is stored as DateTime.ToBinary text and read back above with
 			// Convert.ToInt64 and FromBinary. Both sides must keep this format.
 			PlayerPrefs.SetString("dailyTime", look.ToBinary().ToString());
-			// The 500 bonus coins are only written to PlayerPrefs when UpgradeShop next saves
-			// them.
 			JCar.credits += 500;
+			PlayerPrefs.SetInt("Coins", JCar.credits);
 		} else {
 			daily_window.SetActive(false);
 		}
@@ -2031,6 +2030,7 @@ public class Menu : MonoBehaviour {
 				break;
 			
 			case "up_back":
+				confirm_window.SetActive(false);
 				Banners.gameState = Banners.state.selectLevel;
 				Banners.bannerFlag = true;
 				ToNextMenu(select_track);
@@ -2064,6 +2064,7 @@ public class Menu : MonoBehaviour {
 				confirm_window.SetActive(true);
 				
 			} else {
+				confirm_window.SetActive(false);
 				shop_last_item_title = item_name;
 				CmBillingResult.Billing ("009");
 			}
@@ -2204,7 +2205,7 @@ public class Menu : MonoBehaviour {
 	string _lang = string.Empty;
 	
 	IEnumerator waitFiveSeconds() {
-		isLockScreen = true;
+		isLockScreen = false;
 		isEnabledSDK = false;
 		GameObject.Find("SDK").SendMessage("EnableSDK", isEnabledSDK);
 		go_to_next.SetActive(false);

@@ -76,7 +76,7 @@ public abstract class GameTest
 	/// <summary>Holds the accelerator until the car is past x (or the time is up).</summary>
 	protected void DriveTo(float x)
 	{
-		for (int i = 0; i < 60 && Menu.instance_car.transform.position.x < x; i++) Do("hold butt_accel 10");
+		for (int i = 0; i < 400 && Menu.instance_car.transform.position.x < x; i++) Do("hold butt_accel 10");
 	}
 
 	protected bool WaitFor(Func<bool> done, int frames = 3000)

@@ -30,11 +30,12 @@ public class MenuJobTests : GameTest
 		Assert.Equal("en", Strings.getActiveLocalizationShort());
 		Assert.True(SoundScript.MenuMusic.isPlaying);
 		Assert.True(AdMobAndroid.hasBanner);
+		Assert.Equal(500, PlayerPrefs.GetInt("Coins"));
 
 		Dictionary<string, object> prefs = new Dictionary<string, object>(EngineHost.Prefs);
 		Restart(prefs);
 		Assert.False(Open("daily_window"));
-		Assert.Equal(0, JCar.credits);
+		Assert.Equal(500, JCar.credits);
 	}
 
 	void Restart(Dictionary<string, object> prefs)
@@ -72,8 +73,11 @@ public class MenuJobTests : GameTest
 		Assert.True(Open("credits_window"));
 		Assert.Equal("-编程-", Text("c_programmer"));
 		Transform about = GameObject.Find("about_text").transform;
+		Transform programmer = GameObject.Find("c_programmer").transform;
+		float y = programmer.position.y;
 		Do("drag 0 300 10", "wait 60");
 		Assert.Equal(13f, about.localPosition.y);
+		Assert.Equal(y + 13f, programmer.position.y, 3);
 		Do("drag 0 -300 10", "wait 60");
 		Assert.Equal(0f, about.localPosition.y);
 		Do("tap c_exit");

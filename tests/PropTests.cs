@@ -16,10 +16,15 @@ public class PropTests : GameTest
 		Do("wait 1");
 		Assert.True(zombie.enabled && zombie.collider.enabled);
 		Assert.Equal("Take 001", zombie.animation.playing);
-		Assert.Equal(0.9f, zombie.transform.position.y, 3);
 		Vector3 at = zombie.transform.position;
 		Do("wait 10");
-		Assert.NotEqual(at, zombie.transform.position);
+		Vector3 step = zombie.transform.position - at;
+		Do("wait 10");
+		Vector3 next = zombie.transform.position - at - step;
+		Assert.True(step.x < -0.05f);
+		Assert.Equal(step.x, next.x, 3);
+		Assert.Equal(0.9f, zombie.transform.position.y, 3);
+		Assert.Equal(at.z, zombie.transform.position.z, 3);
 
 		Menu.instance_car.transform.position = new Vector3(147, 0.55f, 0);
 		Menu.instance_car.rigidbody.velocity = Vector3.zero;

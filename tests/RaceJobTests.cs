@@ -38,15 +38,16 @@ public class RaceJobTests : GameTest
 	}
 
 	[Fact]
-	public void FinishingCountsResultsSavesTheRecordAndGoesBackToTrackSelect()
+	public void FinishingCountsResultsSavesTheRecordAndGoesBackToTrackSelectAndTheNextRacePauses()
 	{
+		PlayerPrefs.SetInt("Car0.Fuel", 3);
 		ToGarage("select_desert");
 		Do("tap up_go", "wait 30");
-		DriveTo(370);
+		DriveTo(5000);
 		Assert.True(WaitFor(() => Menu.instance.button_to_garage.activeSelf));
-		int distance = (int)Menu.instance_car.transform.position.x;
+		int distance = int.Parse(Text("distance").TrimEnd('米'));
+		Assert.True(distance >= 5030);
 		int points = distance / 2 + Car.scores;
-		Assert.Equal(distance + "米", Text("distance"));
 		Assert.Equal(points.ToString(), Text("complete_points"));
 		Assert.Equal("关卡完成\\n新纪录\\n新赛道已解锁", Text("level_complete_group"));
 		Assert.Equal(points, PlayerPrefs.GetInt("Level3"));
@@ -56,8 +57,10 @@ public class RaceJobTests : GameTest
 		Assert.Equal(2, Application.loadedLevel);
 		Assert.True(Open("select_track"));
 		Assert.False(Menu.instance.select_tracks_locks[4].activeSelf);
-		Do("tap select_forest");
+		Do("tap select_desert");
 		Assert.Equal(500 + points, PlayerPrefs.GetInt("Coins"));
+		Do("tap up_go", "wait 30", "hold butt_accel 10", "key Escape");
+		Assert.True(Open("pause"));
 	}
 
 	[Fact]
@@ -100,10 +103,9 @@ public class RaceJobTests : GameTest
 			Do(inputs[step - 2], "tilt 0");
 			Assert.Equal(1f, Time.timeScale);
 		}
-		// A hill would have slowed the car while the fuel ran out; the flat stand-in track cannot.
-		Car.fuel = 0;
-		Menu.instance_car.rigidbody.velocity = Vector3.zero;
-		Assert.True(WaitFor(() => Menu.instance.complete.activeSelf));
+		for (int i = 0; i < 400 && !Menu.instance.complete.activeSelf; i++) Do("hold butt_accel 10");
+		Assert.Equal(0f, Car.fuel);
+		Assert.True(Menu.instance_car.transform.position.x < 5000);
 		Assert.Equal("教程完成", Text("level_complete_group"));
 		Assert.Equal(10, PlayerPrefs.GetInt("Level2"));
 		Assert.Equal(510, JCar.credits);

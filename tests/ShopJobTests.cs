@@ -60,6 +60,7 @@ public class ShopJobTests : GameTest
 	[Fact]
 	public void UpgradesConfirmTakeCreditsSaveTheLevelAndLightTheBar()
 	{
+		PlayerPrefs.SetInt("Level3", 1900);
 		PlayerPrefs.SetInt("Coins", 3000);
 		PlayerPrefs.SetInt("Car0.Gun", 3);
 		PlayerPrefs.SetInt("Car0.Wheels", 1);
@@ -81,12 +82,16 @@ public class ShopJobTests : GameTest
 		Assert.Equal("1500", Text("buy_engine"));
 		Do("tap up_nitro_buy");
 		Assert.Equal("氮气, 等级 1", Text("shop_item_title"));
-		Do("tap shop_ok", "tap up_saw_buy");
+		Do("tap shop_ok", "tap up_engine_buy", "tap up_saw_buy");
 		Assert.Equal(2400, JCar.credits);
 		Assert.False(Open("confirm_window"));
 		Assert.Equal("up_saw_buy", Menu.instance.shop_last_item_title);
 		Assert.Contains("[Billing] asks for item 009", Out.ToString());
+		Assert.Contains("no shop_ok on screen", Do("tap shop_ok"));
 		Assert.Equal(0, PlayerPrefs.GetInt("Car0.Saw"));
+		Do("tap up_engine_buy", "tap up_back", "tap select_forest");
+		Assert.Contains("no shop_ok on screen", Do("tap shop_ok"));
+		Assert.Equal(0, PlayerPrefs.GetInt("Car1.Engine"));
 	}
 
 	[Fact]
