@@ -65,10 +65,10 @@ public static partial class Scenes
 
 	public static void Register()
 	{
-		string[] sizes = ("levelCnts 7 achievements_text 6 stats_text 6 stats_rank_points 5 achievements_mat 6 achievements_max_points 6 " +
-			"achievements_status 6 donate_table 3 skin_arrows 2 icons_nitro 5 icons_wheels 6 icons_gun 5 icons_otval 5 select_tracks_money 7 " +
+		string[] sizes = ("achievements_text 6 stats_text 6 achievements_mat 6 " +
+			"icons_nitro 5 icons_wheels 6 icons_gun 5 icons_otval 5 select_tracks_money 7 " +
 			"select_tracks_locks 7 select_tracks_stars 4 select_tracks_stars_go 7 bar_nitro 4 bar_fuel 4 bar_gun 3 bar_engine 3 bar_wheels 3 " +
-			"achieves 6 achieves_prize 6 stats_table 6 donate_x 3 logotip 3 car_skin 2").Split(' ');
+			"achieves 6 achieves_prize 6 stats_table 6 donate_x 3 logotip 3").Split(' ');
 		for (int i = 0; i < sizes.Length; i += 2) Wiring.Sizes[sizes[i]] = int.Parse(sizes[i + 1]);
 		EngineHost.RegisterScene(0, "logo", BuildLogo);
 		EngineHost.RegisterScene(1, "preload", BuildMenu);

@@ -55,7 +55,7 @@ public static partial class Scenes
 		case "z1": case "z2": case "z3":
 			GameObject z = Prop(kind == "z1" ? "zombie1_low_b" : kind == "z2" ? "zombie2_low_b" : "zombie3", ZOMBIE_LAYER, new Vector3(x, 0.9f, 0), new Vector3(0.8f, 1.8f, 1), true);
 			z.transform.rotation = Quaternion.Euler(0, -90, 0);
-			z.AddComponent<Animation>();
+			z.AddComponent<Animation>().clip = "Take 001";
 			z.collider.enabled = false;
 			Zombie zs = z.AddComponent<Zombie>();
 			zs.ztr = z.transform;

@@ -116,7 +116,7 @@ public class MenuJobTests : GameTest
 		Assert.Equal("击杀排行", Text("rating_title"));
 		string[] names = Text("rating_nickname").Split("\\n", StringSplitOptions.RemoveEmptyEntries);
 		Assert.Equal(10, names.Length);
-		Assert.Contains("ZombieDerby", names);
+		Assert.Contains("700", Text("rating_scores").Split("\\n"));
 		Assert.True(Open("rating_left") && !Open("rating_right"));
 		Do("tap rating_left");
 		Assert.Equal("分数排行", Text("rating_title"));
@@ -171,7 +171,8 @@ public class MenuJobTests : GameTest
 		Assert.True(Open("share_window"));
 		string vk = Do("tap share_vk");
 		Assert.Contains("[OpenURL] http://vk.com/share.php?url=", vk);
-		Assert.Contains(WWW.EscapeURL("I`ve killed 250 zombies in Zombie Derby and gained the 老兵 rank."), vk);
+		Assert.Contains(WWW.EscapeURL("killed 250 zombies"), vk);
+		Assert.Contains(WWW.EscapeURL("the 老兵 rank"), vk);
 		Assert.Contains("[OpenURL] http://www.facebook.com/sharer/sharer.php?u=", Do("tap share_fb"));
 		Assert.Contains("[OpenURL] http://twitter.com/intent/tweet?url=", Do("tap share_twitter"));
 		Do("tap share_cancel");

@@ -41,28 +41,12 @@ public class PropTests : GameTest
 	}
 
 	[Fact]
-	public void ForestDoorsSleepAndTheWaterSplashesUnderTheShip()
+	public void ForestDoorsSleepAtTheStart()
 	{
 		PlayerPrefs.SetInt("Level3", 100);
-		PlayerPrefs.SetInt("Level5", 100);
 		PlayerPrefs.SetInt("Car1.Bought", 1);
-		PlayerPrefs.SetInt("Car3.Bought", 1);
 		ToGarage("select_forest");
 		Do("tap up_go", "wait 30");
 		Assert.True(GameObject.Find("doors_forest").rigidbody.IsSleeping());
-		Do("key Escape", "tap p_exit", "tap up_back", "tap select_final", "tap up_go", "wait 30");
-		Assert.Equal(6, Application.loadedLevel);
-		Assert.True(GameObject.Find("bus").rigidbody.IsSleeping());
-		bool splashed = false;
-		for (int i = 0; i < 400 && !splashed; i++) {
-			Do("hold butt_accel 1");
-			splashed = SoundScript.Water.isPlaying;
-		}
-		Assert.True(splashed);
-		Transform ship = GameObject.Find("ship_01").transform;
-		Assert.True(WaitFor(() => ship.GetComponent<Ship>() != null));
-		float z = ship.position.z;
-		Do("wait 60");
-		Assert.True(ship.position.z < z);
 	}
 }

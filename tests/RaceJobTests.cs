@@ -112,20 +112,25 @@ public class RaceJobTests : GameTest
 	}
 
 	[Fact]
-	public void TheFinalTrackEndsOnTheShipWithTheFinalTextThenResultsAndFreeRide()
+	public void TheFinalTrackEndsInTheWaterOnTheShipWithTheFinalTextThenResultsAndFreeRide()
 	{
 		PlayerPrefs.SetInt("Level5", 2900);
 		PlayerPrefs.SetInt("Car3.Bought", 1);
 		PlayerPrefs.SetInt("Car3.Fuel", 3);
 		ToGarage("select_final");
 		Do("tap up_go", "wait 30");
+		Assert.True(GameObject.Find("bus").rigidbody.IsSleeping());
 		DriveTo(430);
+		Assert.True(WaitFor(() => SoundScript.Water.isPlaying));
 		Assert.True(WaitFor(() => Menu.instance.final_window.activeSelf));
 		Assert.Equal("ship_01", Menu.instance_car.transform.parent.name);
-		Assert.NotNull(GameObject.Find("ship_01").GetComponent<Ship>());
+		Transform ship = GameObject.Find("ship_01").transform;
+		Assert.NotNull(ship.GetComponent<Ship>());
+		float z = ship.position.z;
 		Assert.NotNull(GameObject.Find("finish_zombies(Clone)"));
 		Assert.StartsWith("你逃离了僵尸之地", Text("tr_final_text"));
 		Assert.True(WaitFor(() => Menu.isFreeRide));
+		Assert.True(ship.position.z < z);
 		Assert.False(Open("complete"));
 		Do("tap f_exit");
 		Assert.True(Open("complete"));

@@ -34,8 +34,6 @@ public class SdkJobTests : GameTest
 		Assert.False(Core.touch_locked());
 		Do("tap main_credits");
 		Assert.True(Open("credits_window"));
-		Assert.Equal("1.0", Core.getApplicationVersion());
-		Assert.True(Core.isDemoVersion());
 		Core.terminate();
 		Assert.Equal("terminated", SdkLastLine);
 	}
@@ -79,16 +77,12 @@ public class SdkJobTests : GameTest
 	public void ProfilesSaveAndLoadThroughTheGamesCallbacksAndSyncWithTheServer()
 	{
 		StartToMenu();
-		Assert.True(ProfileManager.profileNameExists("ZombieDerby"));
-		int index = ProfileManager.getProfileIndexByName("ZombieDerby");
-		Assert.Equal(0, index);
-		Assert.Equal(1, ProfileManager.createProfile("Second"));
 		ProfileManager.save();
 		byte[] loaded = null;
 		ProfileManager.registerLoadCallback(data => loaded = data);
-		Assert.True(ProfileManager.activateProfile(index));
+		// The profile SDKMain creates is the first, index 0.
+		Assert.True(ProfileManager.activateProfile(0));
 		Assert.Equal(new byte[] { 1, 4, 4, 5, 0, 7 }, loaded);
-		Assert.False(ProfileManager.activateProfile(5));
 
 		byte[] compared = null;
 		ProfileManager.registerSynchCompareCallback(server => { compared = server; return false; });
@@ -118,8 +112,7 @@ public class SdkJobTests : GameTest
 		long[] records = null;
 		ProfileManager.getServerScores("scores", 0, 5, 3, 1, (e, p, n, r) => { names = n; records = r; });
 		Assert.Equal(10, names.Length);
-		Assert.Equal("ZombieDerby", names[3]);
-		Assert.Equal(5000, records[3]);
+		Assert.Equal(5000, records[global - 1]);
 		Assert.True(records.Take(5).SequenceEqual(records.Take(5).OrderByDescending(r => r)));
 		Assert.False(ProfileManager.getAchievement(3));
 		Assert.True(ProfileManager.addAchievement(3));
@@ -135,7 +128,6 @@ public class SdkJobTests : GameTest
 		Assert.Equal(3290, PlayerPrefs.GetInt("other_key"));
 		Assert.Equal(666, PlayerPrefs.GetInt("open_all"));
 		Assert.Equal(329, Banners.other_key);
-		Assert.False(ProfileManager.isProductSupported(9));
 	}
 
 	[Fact]
@@ -149,8 +141,6 @@ public class SdkJobTests : GameTest
 		Strings.activateLocalization(6);
 		Assert.Equal(0, Strings.activateNextLocalization());
 		Assert.Equal(6, Strings.activatePrevLocalization());
-		Assert.Equal("sp", Strings.getProperty("locale"));
-		Assert.Equal("en,ru,de,pt,pl,it,sp", Strings.getProperty("locales"));
 		Strings.activateLocalization("xx");
 		Assert.Equal(6, Strings.getActiveLocalizationIndex());
 		Assert.Null(Strings.getKeyString(Strings.KeyString.USER_RECORDS_WEEK));

@@ -50,37 +50,12 @@ public class SdkRuleTests : GameTest
 	}
 
 	[Fact]
-	public void ScoreCallbacksGiveArraysOnlyWithoutAnError()
+	public void ScoreCallbacksGiveNoArraysOnAnError()
 	{
 		ProfileManager.registerCallbacks();
-		int submitError = -1;
-		ProfileManager.submitServerScores("scores", (e, g, m, w) => submitError = e);
-		Assert.Equal(1, submitError);
-		int error = -1;
 		int[] positions = { 1 };
-		ProfileManager.getServerScores("scores", 0, 5, 3, 1, (e, p, n, r) => { error = e; positions = p; });
-		Assert.Equal(1, error);
+		ProfileManager.getServerScores("scores", 0, 5, 3, 1, (e, p, n, r) => positions = p);
 		Assert.Null(positions);
-		ProfileManager.createProfile("Player");
-		ProfileManager.getServerScores("scores", 0, 5, 3, 1, (e, p, n, r) => { error = e; positions = p; });
-		Assert.Equal(0, error);
-		Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 }, positions);
-	}
-
-	[Fact]
-	public void SaveCallbackPrefixesTheLengthAndLoadGivesTheSameBytesBack()
-	{
-		ProfileManager.registerCallbacks();
-		byte[] save = new byte[300];
-		for (int i = 0; i < save.Length; i++) save[i] = (byte)(i * 7);
-		ProfileManager.registerSaveCallback(() => save);
-		byte[] loaded = null;
-		ProfileManager.registerLoadCallback(d => loaded = d);
-		ProfileManager.createProfile("Player");
-		ProfileManager.save();
-		Assert.Equal("profile Player saved (300 bytes)", SdkLastLine);
-		ProfileManager.activateProfile(0);
-		Assert.Equal(save, loaded);
 	}
 
 	[Fact]

@@ -164,8 +164,11 @@ public class ShopRuleTests : GameTest
 	[Fact]
 	public void TheCarsAllBillingAskForTheTracksToo()
 	{
+		Do("tap main_start", "tap select_desert", "tap up_next_car", "tap up_next_car", "tap up_next_car", "tap up_next_car", "tap buy_car");
+		Assert.Equal("005", CmBillingAndroid.Instance.lastIndex);
 		Answer("005|1");
 		Assert.Equal("018", CmBillingAndroid.Instance.lastIndex);
+		Assert.Empty(EngineHost.Errors);
 		PlayerPrefs.SetInt("Level3", 100);
 		CmBillingAndroid.Instance.lastIndex = null;
 		Answer("005|1");

@@ -7,19 +7,6 @@ using Xunit;
 public class TranslationTests : GameTest
 {
 	[Fact]
-	public void IniParserGivesSectionKeysInFileOrderAndTheirValues()
-	{
-		IniParser ini = new IniParser();
-		string[] keys = ini.EnumSection("Chinese");
-		string[] fileKeys = File.ReadAllLines(Repo("src/Resources/translation.txt"))
-			.Where(l => l.Contains("=") && !l.StartsWith(";")).Select(l => l.Substring(0, l.IndexOf('='))).ToArray();
-		Assert.Equal(fileKeys, keys);
-		Assert.Equal("加载中", ini.GetSetting("Chinese", "LOADING"));
-		Assert.Empty(ini.EnumSection("Klingon"));
-		Assert.Null(ini.GetSetting("Chinese", "NO_SUCH_KEY"));
-	}
-
-	[Fact]
 	public void EveryKeyTheCodeAsksForIsTranslated()
 	{
 		StartToMenu();

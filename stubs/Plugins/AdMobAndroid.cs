@@ -4,27 +4,20 @@ using UnityEngine;
 
 public enum AdMobAdPlacement
 {
-	TopLeft,
 	TopCenter,
-	TopRight,
 	Centered,
-	BottomLeft,
-	BottomCenter,
-	BottomRight
+	BottomCenter
 }
 
 public enum AdMobAndroidAd
 {
 	phone_320x50,
-	tablet_300x250,
 	tablet_468x60,
-	tablet_728x90,
-	smartBanner
+	tablet_728x90
 }
 
 public static class AdMobAndroid
 {
-	public static string publisherId;
 	public static bool hasBanner;
 	public static AdMobAndroidAd bannerType;
 	public static AdMobAdPlacement placement;
@@ -32,7 +25,6 @@ public static class AdMobAndroid
 
 	public static void init(string publisherId)
 	{
-		AdMobAndroid.publisherId = publisherId;
 		Debug.Log("[AdMob] init " + publisherId);
 	}
 

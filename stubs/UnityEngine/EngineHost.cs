@@ -65,9 +65,7 @@ namespace UnityEngine
 		public static IEnumerable<GameObject> SceneObjects { get { return Scene.objects.Where(o => !o.destroyed).ToArray(); } }
 
 		public static void SetTouches(params Touch[] touches) { Input.touchList = touches; }
-		public static void SetMouse(Vector3 position, bool down) { Input.mousePos = position; Input.mouseDown[0] = down; }
 		public static void SetKey(KeyCode key, bool down) { if (down) Input.keys.Add(key); else Input.keys.Remove(key); }
-		public static void SetAxis(string axis, float value) { Input.axes[axis] = value; }
 		public static void SetAcceleration(Vector3 value) { Input.accel = value; }
 		public static IDictionary<string, object> Prefs { get { return new SortedDictionary<string, object>(PlayerPrefs.values, StringComparer.Ordinal); } }
 
@@ -109,17 +107,13 @@ namespace UnityEngine
 			Input.EndFrame();
 		}
 
-		// OnMouseDown and OnMouseUpAsButton for the collider under the first touch or the mouse.
+		// OnMouseDown and OnMouseUpAsButton for the collider under the first touch.
 		static void PointerEvents()
 		{
-			bool down = Input.GetMouseButtonDown(0), up = Input.GetMouseButtonUp(0);
-			Vector3 pos = Input.mousePosition;
-			if (Input.touchCount > 0) {
-				Touch t = Input.GetTouch(0);
-				down = t.phase == TouchPhase.Began;
-				up = t.phase == TouchPhase.Ended;
-				pos = t.position;
-			}
+			if (Input.touchCount == 0) return;
+			Touch t = Input.GetTouch(0);
+			bool down = t.phase == TouchPhase.Began, up = t.phase == TouchPhase.Ended;
+			Vector3 pos = t.position;
 			if (!down && !up) return;
 			GameObject hit = null;
 			foreach (Camera cam in Camera.allCameras) {

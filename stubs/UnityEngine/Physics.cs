@@ -6,15 +6,10 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { Acceleration, Impulse, VelocityChange }
 
 	[Flags]
-	public enum RigidbodyConstraints
-	{
-		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
-	}
+	public enum RigidbodyConstraints { FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32 }
 
 	public class Collider : Component
 	{
@@ -37,14 +32,13 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center = Vector3.zero;
 		public Vector3 size = Vector3.one;
 		public override Bounds bounds
 		{
 			get
 			{
 				Vector3 s = Vector3.Scale(transform.lossyScale, size);
-				return new Bounds(transform.TransformPoint(center), new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
+				return new Bounds(transform.position, new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
 			}
 		}
 	}
@@ -61,8 +55,7 @@ namespace UnityEngine
 
 	public struct WheelHit
 	{
-		public Vector3 point, normal;
-		public Collider collider;
+		public Vector3 point;
 	}
 
 	public class WheelCollider : Collider
@@ -79,7 +72,6 @@ namespace UnityEngine
 		public float rpm { get { return rpm_; } }
 		public bool isGrounded { get { return grounded; } }
 		public bool GetGroundHit(out WheelHit h) { h = hit; return grounded; }
-		public override Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 
 	public class Rigidbody : Component
@@ -99,10 +91,8 @@ namespace UnityEngine
 			sleeping = false;
 			float dt = Time.fixedDeltaTime;
 			switch (mode) {
-			case ForceMode.Force: velocity += f * (dt / mass); break;
 			case ForceMode.Acceleration: velocity += f * dt; break;
 			case ForceMode.Impulse: velocity += f / mass; break;
-			default: velocity += f; break;
 			}
 		}
 		// Rotation dynamics are not simulated.
@@ -120,14 +110,11 @@ namespace UnityEngine
 		public Vector3 point, normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public struct ContactPoint
 	{
-		public Vector3 point, normal;
-		public Collider thisCollider, otherCollider;
+		public Vector3 point;
 	}
 
 	public class Collision
@@ -136,7 +123,6 @@ namespace UnityEngine
 		public ContactPoint[] contacts;
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	public static class Physics
@@ -223,8 +209,6 @@ namespace UnityEngine
 				if (rb.isKinematic || rb.sleeping || !rb.Alive) continue;
 				Drive(rb, dt);
 				Vector3 v = rb.velocity;
-				if ((rb.constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
-				if ((rb.constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
 				if ((rb.constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
 				rb.velocity = v;
 				rb.transform.position += v * dt;
@@ -247,8 +231,6 @@ namespace UnityEngine
 				w.hit = new WheelHit();
 				if (w.grounded) {
 					w.hit.point = h.point;
-					w.hit.normal = h.normal;
-					w.hit.collider = h.collider;
 					push += w.motorTorque / Math.Max(w.radius, 0.01f) / rb.mass;
 					slow += w.brakeTorque / Math.Max(w.radius, 0.01f) / rb.mass + RollingResistance;
 				}
@@ -295,18 +277,16 @@ namespace UnityEngine
 				Send(b, "OnTriggerEnter", a);
 				return;
 			}
-			Send(a, "OnCollisionEnter", Hit(b, a, point));
-			Send(b, "OnCollisionEnter", Hit(a, b, point));
+			Send(a, "OnCollisionEnter", Hit(b, point));
+			Send(b, "OnCollisionEnter", Hit(a, point));
 		}
 
-		static Collision Hit(Collider other, Collider self, Vector3 point)
+		static Collision Hit(Collider other, Vector3 point)
 		{
 			Collision c = new Collision();
 			c.collider = other;
 			ContactPoint p = new ContactPoint();
 			p.point = point;
-			p.thisCollider = self;
-			p.otherCollider = other;
 			c.contacts = new[] { p };
 			return c;
 		}

@@ -6,9 +6,9 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
-	public enum RenderTextureFormat { ARGB32, Depth, ARGBHalf, Default }
+	public enum FilterMode { Point }
+	public enum TextureWrapMode { Clamp }
+	public enum RenderTextureFormat { ARGB32 }
 
 	public class Texture : Object
 	{
@@ -29,8 +29,7 @@ namespace UnityEngine
 		public static RenderTexture active;
 		public RenderTextureFormat format;
 		public bool isCubemap, isPowerOfTwo, useMipMap;
-		public int depth;
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
+		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
 		public bool Create() { return true; }
 	}
 
@@ -99,8 +98,6 @@ namespace UnityEngine
 	{
 		public string text = "";
 		public float characterSize = 1;
-		public int fontSize;
-		public Color color = Color.white;
 	}
 
 	public class Font : Object
@@ -114,7 +111,6 @@ namespace UnityEngine
 		public Font font;
 		public int fontSize;
 		public Vector2 pixelOffset;
-		public Material material = new Material();
 	}
 
 	public class Camera : Behaviour
@@ -123,7 +119,6 @@ namespace UnityEngine
 		public float orthographicSize = 5;
 		public float fieldOfView = 60;
 		public float farClipPlane = 1000;
-		public float depth;
 
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 		public static Camera main
@@ -144,7 +139,7 @@ namespace UnityEngine
 			get
 			{
 				return Scene.objects.Where(g => !g.destroyed && g.activeInHierarchy).Select(g => g.GetComponent<Camera>())
-					.Where(c => c != null && c.enabled).OrderByDescending(c => c.depth).ToArray();
+					.Where(c => c != null && c.enabled).ToArray();
 			}
 		}
 
@@ -208,10 +203,8 @@ namespace UnityEngine
 	public class ParticleEmitter : Component
 	{
 		public bool emit = true;
-		public bool enabled = true;
 		public Vector3 worldVelocity;
-		public int emitted;
-		public void Emit(int count) { emitted += count; }
+		public void Emit(int count) { }
 	}
 
 	public class AnimationState
@@ -225,7 +218,7 @@ namespace UnityEngine
 	public class Animation : Behaviour
 	{
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-		public string clip = "Take 001";
+		public string clip;
 		public string playing;
 
 		// States are made on first use.
@@ -242,14 +235,12 @@ namespace UnityEngine
 				return s;
 			}
 		}
-		public bool isPlaying { get { return playing != null; } }
 		public bool Play() { return Play(clip); }
 		public bool Play(string name)
 		{
 			playing = this[name].name;
 			return true;
 		}
-		public void Stop() { playing = null; }
 	}
 
 	public class Mesh : Object

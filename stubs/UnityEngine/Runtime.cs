@@ -51,51 +51,44 @@ namespace UnityEngine
 		}
 	}
 
-	public enum KeyCode { None, Escape, Space, LeftShift }
+	public enum KeyCode { Escape, Space, LeftShift }
 
 	public static class Input
 	{
 		internal static Touch[] touchList = new Touch[0];
-		internal static Vector3 mousePos;
-		internal static bool[] mouseDown = new bool[3], mousePrev = new bool[3];
 		internal static HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysPrev = new HashSet<KeyCode>();
-		internal static Dictionary<string, float> axes = new Dictionary<string, float>();
 		internal static Vector3 accel;
 		public static bool multiTouchEnabled;
 
 		public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
 		public static int touchCount { get { return touchList.Length; } }
 		public static Touch GetTouch(int i) { return touchList[i]; }
-		public static Vector3 mousePosition { get { return mousePos; } }
 		public static Vector3 acceleration { get { return accel; } }
-		public static bool GetMouseButton(int b) { return mouseDown[b]; }
-		public static bool GetMouseButtonDown(int b) { return mouseDown[b] && !mousePrev[b]; }
-		public static bool GetMouseButtonUp(int b) { return !mouseDown[b] && mousePrev[b]; }
+		// A phone: no mouse and no axes; the pointer is the touch screen.
+		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static bool GetMouseButton(int b) { return false; }
+		public static bool GetMouseButtonDown(int b) { return false; }
+		public static bool GetMouseButtonUp(int b) { return false; }
+		public static float GetAxis(string name) { return 0; }
+		public static float GetAxisRaw(string name) { return 0; }
 		public static bool GetKey(KeyCode k) { return keys.Contains(k); }
 		public static bool GetKeyDown(KeyCode k) { return keys.Contains(k) && !keysPrev.Contains(k); }
-		public static bool anyKey { get { return keys.Count > 0 || mouseDown[0] || touchList.Length > 0; } }
-		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0; }
-		public static float GetAxisRaw(string name) { return Math.Sign(GetAxis(name)); }
+		public static bool anyKey { get { return keys.Count > 0 || touchList.Length > 0; } }
 
 		internal static void EndFrame()
 		{
-			Array.Copy(mouseDown, mousePrev, 3);
 			keysPrev = new HashSet<KeyCode>(keys);
 		}
 		internal static void Reset()
 		{
 			touchList = new Touch[0];
-			mousePos = Vector3.zero;
-			mouseDown = new bool[3];
-			mousePrev = new bool[3];
 			keys.Clear();
 			keysPrev.Clear();
-			axes.Clear();
 			accel = Vector3.zero;
 		}
 	}
 
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
+	public enum RuntimePlatform { Android }
 
 	public enum SystemLanguage
 	{
@@ -129,17 +122,11 @@ namespace UnityEngine
 		}
 	}
 
-	public static class SleepTimeout
-	{
-		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
-	}
-
 	public static class Screen
 	{
 		public static int width = 1280;
 		public static int height = 800;
-		public static int sleepTimeout = SleepTimeout.SystemSetting;
+		public static int sleepTimeout = -2;
 	}
 
 	public static class PlayerPrefs

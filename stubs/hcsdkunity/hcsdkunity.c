@@ -61,15 +61,15 @@ static const char *others[] = { "Bonebreaker", "NightRider", "Ash", "Gravedigger
 static const long long others_score[] = { 9600, 7200, 5400, 4100, 3000, 2200, 1500, 1000, 600, 300, 120, 40 };
 
 static struct {
-	int initialized, width, height, achievements_count;
+	int width;
 	char locale[MAX_LOCALES][8];
 	int locales, active_locale;
 	profile_t profile[MAX_PROFILES];
 	int profiles, active;
 	board_t board[MAX_TABLES];
 	int boards;
-	int ad_inited, ad_playing, ad_move, ad_align, ad_x, ad_y;
-	int articles_inited, articles_button, articles_x, articles_y, articles_anchor, articles_open;
+	int ad_playing;
+	int articles_button, articles_open;
 	int quit_open;
 	bool_cb quit_cb;
 	int pointer_down_fullscreen;
@@ -158,21 +158,17 @@ int nativeInit(int width, int height, const char *locales, int separate_files, i
 	char buf[256];
 	char *tok, *rest;
 	sdk.width = width;
-	sdk.height = height;
-	sdk.achievements_count = achievements_count;
 	sdk.locales = 0;
 	snprintf(buf, sizeof buf, "%s", locales ? locales : "");
 	for (tok = strtok_r(buf, ", ", &rest); tok && sdk.locales < MAX_LOCALES; tok = strtok_r(NULL, ", ", &rest))
 		snprintf(sdk.locale[sdk.locales++], sizeof sdk.locale[0], "%s", tok);
 	sdk.active_locale = 0;
-	sdk.initialized = 1;
 	say("init %dx%d, %d localisations", width, height, sdk.locales);
 	return RESULT_OK;
 }
 
 int nativeDeinit(void)
 {
-	sdk.initialized = 0;
 	say("terminated");
 	return RESULT_OK;
 }
@@ -220,11 +216,6 @@ int nativePointerReleased(int id, int x, int y)
 
 void nativeServerADInit(int move_type, int align, int x, int y)
 {
-	sdk.ad_inited = 1;
-	sdk.ad_move = move_type;
-	sdk.ad_align = align;
-	sdk.ad_x = x;
-	sdk.ad_y = y;
 	say("server ad ready (move %d, align %d, at %d,%d)", move_type, align, x, y);
 }
 
@@ -244,16 +235,12 @@ void nativeServerADStop(void)
 
 void nativeServerArticlesInit(int channel)
 {
-	sdk.articles_inited = 1;
 	say("articles ready on channel %d", channel);
 }
 
 void nativeServerArticlesShowButton(int channel, int x, int y, int anchor)
 {
 	sdk.articles_button = 1;
-	sdk.articles_x = x;
-	sdk.articles_y = y;
-	sdk.articles_anchor = anchor;
 	say("articles button at %d,%d (anchor %d)", x, y, anchor);
 }
 
@@ -647,8 +634,8 @@ void hcsdkStubAnswerPurchased(int purchased) { sdk.answer_purchased = purchased;
 
 const char *hcsdkStubLastLine(void) { return last_line; }
 
-/* What a device would show now: the server ad playing, the articles button and view, the quit
- * dialog, the server copy of the active profile. */
+/* What a device would show now: the server ad playing, the articles button and view, the server
+ * copy of the active profile. */
 int hcsdkStubState(const char *what)
 {
 	profile_t *p = active_profile();
@@ -658,8 +645,6 @@ int hcsdkStubState(const char *what)
 		return sdk.articles_button;
 	if (strcmp(what, "articles_open") == 0)
 		return sdk.articles_open;
-	if (strcmp(what, "quit_open") == 0)
-		return sdk.quit_open;
 	if (strcmp(what, "server_exists") == 0)
 		return p && p->server_exists;
 	return -1;
