@@ -13,6 +13,7 @@ public class AboutScroll : MonoBehaviour {
 	
 	
 	void Update () {
+		deltaY = 0;
 		if(!Menu.isTouch){
 			if(Input.GetMouseButton(0)){
 				deltaY = Input.GetAxis("Mouse Y")*0.6f;

@@ -491,7 +491,7 @@ public class Menu : MonoBehaviour {
 		if(level == 2){
 			OnLoadGarage();
 			if(Menu.isMusic && !SoundScript.MenuMusic.isPlaying){
-				SoundScript.RaceMusic.Play();
+				SoundScript.RaceMusic.Stop();
 				SoundScript.MenuMusic.Play();
 			}
 		}else if(level > 2){
@@ -1247,6 +1247,9 @@ public class Menu : MonoBehaviour {
 				pre_donate_window.SetActive(false);
 				confirm_window.SetActive(false);
 				select_car_skin.SetActive(false);
+				if (tutorial_garage.activeSelf) {
+					tutorial_garage_item.transform.localPosition = tutorial_garage_item_pos;
+				}
 				tutorial_garage.SetActive(true);
 				// The item's original position is saved before it is pushed 2 units toward the
 				// camera. PreConfirm puts it back from this value, so this line must run before

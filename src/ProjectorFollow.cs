@@ -12,7 +12,7 @@ public class ProjectorFollow : MonoBehaviour {
         trans_projector = transform;
 
 		if(Application.loadedLevel == 2){
-			car.tag = "";
+			car.tag = "Untagged";
 		}
 
 	}

@@ -29,8 +29,9 @@ public class RatingScroll : MonoBehaviour {
 			return;
 		}
 		Vector2 touchDeltaPosition = touch1.deltaPosition;
-		deltaY = touchDeltaPosition.y * speedFactor*Time.deltaTime;
+		deltaY += touchDeltaPosition.y * speedFactor*Time.deltaTime;
 		Menu.rating_scroll += (int)deltaY;
+		deltaY -= (int)deltaY;
 		
 	}
 }

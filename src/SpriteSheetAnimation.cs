@@ -30,7 +30,7 @@ public class SpriteSheetAnimation : MonoBehaviour {
 			Vector2 frameSize = new Vector2(((float)sequence.width/xTiles)/sequence.width,((float)sequence.height/yTiles)/sequence.height);
 			int frameCount = xTiles*yTiles;
 			do {
-				_curFrame = 1;
+				_curFrame = 0;
 				for (int yStep = yTiles-1; yStep >=0; yStep--) {
 					for (int xStep = 0; xStep < xTiles; xStep++) {
 						Vector2 curFrameCoord = new Vector2(frameSize.x*xStep,frameSize.y*yStep);

@@ -13,6 +13,7 @@ public class TrackScroll : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
+		deltaX = 0;
 		if (!Menu.isTouch) {
 			if (Input.GetMouseButton (0)) {
 				deltaX = Input.GetAxis ("Mouse X")* 0.6f;

@@ -74,7 +74,7 @@ public class Translate : MonoBehaviour {
 				local=Application.systemLanguage.ToString();
 			}
 		}
-		Localize("Chinese");
+		Localize(local == string.Empty ? "Chinese" : local);
 		if ((sys_lang != "Russian") && (sys_lang != "Ukrainian")) {
 			vkontakte_button_share.SetActive (false);
 		}
@@ -89,7 +89,7 @@ public class Translate : MonoBehaviour {
 		IniParser ini = new IniParser ();
 		string[] keys = ini.EnumSection (language);
 		foreach(string i in keys){
-			words.Add(i,ini.GetSetting(language,i));
+			words[i] = ini.GetSetting(language,i);
 		}
 		SetWords();
 	}

@@ -55,6 +55,8 @@ public class RaceJobTests : GameTest
 		Assert.Equal(0f, Time.timeScale);
 		Do("tap day_garage", "wait 10");
 		Assert.Equal(2, Application.loadedLevel);
+		Assert.True(SoundScript.MenuMusic.isPlaying);
+		Assert.False(SoundScript.RaceMusic.isPlaying);
 		Assert.True(Open("select_track"));
 		Assert.False(Menu.instance.select_tracks_locks[4].activeSelf);
 		Do("tap select_desert");

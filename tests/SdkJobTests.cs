@@ -166,6 +166,7 @@ public class SdkJobTests : GameTest
 		Press(new Vector2(100, 400), TouchPhase.Began, TouchPhase.Ended);
 		Assert.True(answer.Value);
 
+		Do("wait 1");
 		SocialNetBtnCmp social = GameObject.Find("social_vk").GetComponent<SocialNetBtnCmp>();
 		Assert.Same(social.normal, social.renderer.material.mainTexture);
 		Vector2 at = Menu.instance.camera.WorldToScreenPoint(social.transform.position);

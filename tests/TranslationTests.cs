@@ -19,5 +19,9 @@ public class TranslationTests : GameTest
 		foreach (string key in keys.Distinct()) Assert.True(menu.DoTranslate(key) != "error", key);
 		Assert.Equal("error", menu.DoTranslate("NO_SUCH_KEY"));
 		Assert.Equal("消灭 50 个僵尸", menu.DoTranslateAchievs("ACH_1", 1));
+		Translate translate = GameObject.Find("Translate").GetComponent<Translate>();
+		translate.c_programmer.text = "";
+		translate.Localize("Chinese");
+		Assert.Equal("-编程-", translate.c_programmer.text);
 	}
 }

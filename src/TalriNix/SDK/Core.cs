@@ -143,6 +143,7 @@ namespace TalriNix.SDK
 
 		private static void updateInput()
 		{
+			touch_locked_ = Natives.isGUIFullscreen();
 			for (int i = 0; i < Input.touchCount; ++i) {
 				Touch touch = Input.GetTouch(i);
 				int res = 0;
@@ -179,8 +180,6 @@ namespace TalriNix.SDK
 					break;
 				}	
 			}
-			
-			touch_locked_ = Natives.isGUIFullscreen();
 		}
 		
 		public static string getApplicationVersion()

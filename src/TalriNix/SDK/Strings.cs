@@ -37,14 +37,15 @@ namespace TalriNix.SDK
         TextReader file = new StreamReader(new MemoryStream(cl_file.bytes));
         try
         {
-            // The loop ends only by exception. At end of input ReadLine returns null and Split
-            // throws. A line without ":=" or a duplicate key also throws, and every later line is
-            // skipped. A second call fails on its first line and adds nothing.
+            // The loop ends at the end of input. A line without ":=" is skipped, and a repeated
+            // key keeps the last value.
             while( true )
             {
                 string line = file.ReadLine();
+                if( line == null ) break;
                 string[] split_line = line.Split(new string[] { ":=" }, System.StringSplitOptions.RemoveEmptyEntries);
-                sdk_strings_.Add( split_line[ 0 ].Trim(), split_line[ 1 ].Trim() );
+                if( split_line.Length < 2 ) continue;
+                sdk_strings_[ split_line[ 0 ].Trim() ] = split_line[ 1 ].Trim();
             }
         }
         catch( System.Exception )

@@ -27,6 +27,11 @@ namespace TalriNix.SDK.Components
 			}
 		}
 		
+		void OnMouseUp()
+		{
+			renderer.material.mainTexture = normal;
+		}
+
 		void OnMouseUpAsButton()
 		{
 			if (!Core.touch_locked()) {
