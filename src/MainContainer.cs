@@ -7,8 +7,7 @@ public class MainContainer : MonoBehaviour
 
 	private void Start ()
 	{
-		// -1 equals SleepTimeout.NeverSleep and keeps the screen on.
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		initScreen ();
 	}
 

@@ -353,7 +353,7 @@ public class Menu : MonoBehaviour {
 		menu_loading.text = DoTranslate("LOADING");
 		
 		useGUILayout = false;
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		Input.multiTouchEnabled = true;
 		ChangeScreenScale();
 		last_window = main_menu;
@@ -1095,7 +1095,7 @@ public class Menu : MonoBehaviour {
 				} else {
 					up_go.SetActive(false);
 					buy_skin_button.SetActive(true);
-					up_car_cost.text = "" + 1200;
+					up_car_cost.text = "" + skin_cost;
 					up_car_cost.transform.localPosition = new Vector3(-0.0132f, up_car_cost.transform.localPosition.y, up_car_cost.transform.localPosition.z);
 				}
 				up_paint_butt.SetActive(true);
@@ -1941,8 +1941,7 @@ public class Menu : MonoBehaviour {
 				up_car_cost.text = "";
 				buy_skin_button.SetActive(false);
 				if (PlayerPrefs.GetInt("Car" + current_car_id + ".Bought") == 1) {
-					// The skin price passed here matches skin_cost, which Confirm subtracts.
-					PreConfirm(DoTranslate("SKIN_FOR")+":\n" + car_names[current_car_id], butt_name, 0, 1200);
+					PreConfirm(DoTranslate("SKIN_FOR")+":\n" + car_names[current_car_id], butt_name, 0, skin_cost);
 				}
 				break;
 			

@@ -129,6 +129,11 @@ namespace UnityEngine
 		public static int sleepTimeout = -2;
 	}
 
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+	}
+
 	public static class PlayerPrefs
 	{
 		internal static Dictionary<string, object> values = new Dictionary<string, object>();
