@@ -200,7 +200,7 @@ public class JCar : MonoBehaviour {
 	private void Start() {
 		accel = 0;
 		cam_menu = GameObject.Find("MenuCamera");
-		menu = cam_menu.GetComponent<Menu>() as Menu;
+		menu = cam_menu.GetComponent<Menu>();
         menu.instance_projector = (GameObject)Instantiate(menu.projector);
 
         if (Menu.current_car_id == 3) {
@@ -290,7 +290,7 @@ public class JCar : MonoBehaviour {
 
         // Each completed achievement gives a permanent bonus: ach_4 adds 5% torque, ach_3 adds 5%
         // fuel, ach_2 adds 1000 nitro and ach_1 adds 10 ammo.
-        if (PlayerPrefs.GetInt("ach_4") >= ((Menu)cam_menu.GetComponent("Menu")).achievements_max_points[4]) {
+        if (PlayerPrefs.GetInt("ach_4") >= menu.achievements_max_points[4]) {
         	torque *= 1.05f;
         }
 
@@ -304,7 +304,7 @@ public class JCar : MonoBehaviour {
 	    	mnozh_fuel = 0.8f;
 	    }
         
-        if (PlayerPrefs.GetInt("ach_3") >= ((Menu)cam_menu.GetComponent("Menu")).achievements_max_points[3]) {
+        if (PlayerPrefs.GetInt("ach_3") >= menu.achievements_max_points[3]) {
         	mnozh_fuel *= 1.05f;
         }
 
@@ -332,7 +332,7 @@ public class JCar : MonoBehaviour {
 		    } else if (nitro_lvl == 4) {
 		    	nitro = 4000f;
 		    }
-		    if (PlayerPrefs.GetInt("ach_2") >= ((Menu)cam_menu.GetComponent("Menu")).achievements_max_points[2]) {
+		    if (PlayerPrefs.GetInt("ach_2") >= menu.achievements_max_points[2]) {
         		nitro += 1000;
         	}
 	    } else {
@@ -354,7 +354,7 @@ public class JCar : MonoBehaviour {
 	    	menu.gui_ammo.gameObject.SetActive(true);
 	    	menu.butt_fire.gameObject.SetActive(true);
 	    	menu.fire_armor_image.SetActive(true);
-	    	if (PlayerPrefs.GetInt("ach_1") >= ((Menu)cam_menu.GetComponent("Menu")).achievements_max_points[1]) {
+	    	if (PlayerPrefs.GetInt("ach_1") >= menu.achievements_max_points[1]) {
                 gun_ammo += 10;
             }
 	    	menu.gui_ammo.text = gun_ammo.ToString();
@@ -919,7 +919,7 @@ public class JCar : MonoBehaviour {
         // stops after 3 hits and aims at the nearest.
         for (int i = 0; i < 7; i++) {
             RaycastHit hit;
-            if (Physics.Raycast (new Vector3(mytrans.position.x, (mytrans.position.y - 2) + (float)i / 1.5f, mytrans.position.z), mytrans.forward, out hit, 16, raycastLayers_fire)) {
+            if (Physics.Raycast (new Vector3(mytrans.position.x, (mytrans.position.y - 2) + i / 1.5f, mytrans.position.z), mytrans.forward, out hit, 16, raycastLayers_fire)) {
                 target_guns.Add (hit.collider.gameObject.transform);
                 if (target_guns.Count > 2) {
                     break;
@@ -1415,16 +1415,15 @@ public class JCar : MonoBehaviour {
             if (Menu.current_car_id == 4 && !is_blood_effect) {
             	StartCoroutine(BloodEffect(0.5f));
             }
-            // Same km/h conversion as CurrentSpeed: above 75 gives a +10 splatter bonus.
-            if (rigidbody.velocity.magnitude * 3.600f > 75) {
+            // Above 75 gives a +10 splatter bonus.
+            if (CurrentSpeed > 75) {
                 count_plus = 10;
                 blood.transform.localScale = new Vector3 (5f, 5f, 5f);
             }
 
-            float time_passed = 0;
             // lastTime is never assigned here, so time_passed ends up 0 and has no effect on
             // scoring.
-            time_passed = lastTime - Time.time;
+            float time_passed = lastTime - Time.time;
             if (time_passed <= 0) {
             	time_passed = 0;
             }
@@ -1470,12 +1469,11 @@ public class JCar : MonoBehaviour {
             } else {
                 Menu.PlaySound(SoundScript.ZombieRoar[3]);
             }
-            int new_scores = Convert.ToInt32(zombie_base_points);
-            scores += new_scores + count_plus + count_to_bonus;
+            scores += zombie_base_points + count_plus + count_to_bonus;
             if (count_plus == 10) {
-                DisplayHints (0, menu.DoTranslate("SPLATTER_BONUS") + " " + (new_scores + count_plus + count_to_bonus) + " " + menu.DoTranslate("POINTS"));
+                DisplayHints (0, menu.DoTranslate("SPLATTER_BONUS") + " " + (zombie_base_points + count_plus + count_to_bonus) + " " + menu.DoTranslate("POINTS"));
             } else if (count_to_bonus != 0) {
-                DisplayHints (0, menu.DoTranslate("EXTRA_STYLE_BONUS") + " " + (new_scores + count_plus + count_to_bonus) + " " + menu.DoTranslate("POINTS"));
+                DisplayHints (0, menu.DoTranslate("EXTRA_STYLE_BONUS") + " " + (zombie_base_points + count_plus + count_to_bonus) + " " + menu.DoTranslate("POINTS"));
             }
             
         } else if (trigger_name == "pre_finish") {
@@ -1651,7 +1649,7 @@ public class JCar : MonoBehaviour {
         // power1 maps rpm to a torque factor that is scaled by torque/5000, so a curve value of
         // 5000 yields exactly torque. If no wheel is driven, connectedWheels is 0 and this divides
         // by zero.
-        float fTorque = (power1.Evaluate(wheelRPM) * torque / (5000) * accel) / (float)connectedWheels;
+        float fTorque = (power1.Evaluate(wheelRPM) * torque / (5000) * accel) / connectedWheels;
 
         // Torque is applied only to grounded wheels. accel is multiplied in a second time, so the
         // torque scales with accel squared (nitro's 1.05 gives about 1.1 times).

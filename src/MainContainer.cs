@@ -20,8 +20,8 @@ public class MainContainer : MonoBehaviour
 		
 		Vector3 containerScale = transform.localScale;
 		// With a world width of 640, this halves the x scale against the 1280 layout.
-		containerScale.x *= width / (float)DEFAULT_WIDTH;
-		containerScale.y *= height / (float)DEFAULT_HEIGHT;
+		containerScale.x *= width / DEFAULT_WIDTH;
+		containerScale.y *= height / DEFAULT_HEIGHT;
 		transform.localScale = containerScale;
 	}
 }

@@ -7,7 +7,7 @@ public class Zombie : MonoBehaviour {
 	public Vector3 vect2 = new Vector3(0,0,-1);
 	public int isForward = 1;
 
-	LayerMask raycastLayers = (LayerMask)1024;
+	LayerMask raycastLayers = 1024;
 	Vector3 intNormal;
 	
 	public Transform ztr;

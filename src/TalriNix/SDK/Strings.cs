@@ -121,12 +121,9 @@ namespace TalriNix.SDK
 
       nmg_ptr_ex_w.release();
 
-      string s = null;
       TalriNix.SDK.Utils.IntPtrExR nmg_ptr_ex_r;
       nmg_ptr_ex_r = new TalriNix.SDK.Utils.IntPtrExR( nativeRes );
-      s = nmg_ptr_ex_r.readString();
-
-      return s;
+      return nmg_ptr_ex_r.readString();
     }
   }
 }
